@@ -108,6 +108,7 @@ namespace Dorrevia.ServoBackup
         void IWizardPage.Load()
         {
             this.lbl_StepDescription.Text = "Step 2: \nSelect the devices you want to backup.";
+            this.lbl_StepDescription.ResetForeColor();
             // Each Load sets the description and starts a new scan.
             ScanBus();
         }
@@ -209,6 +210,7 @@ namespace Dorrevia.ServoBackup
                     // thread.
                     Invoke(new MethodInvoker(() =>
                     {
+                        this.Cursor = Cursors.Default;
                         // The device selection control takes input for a type grouping
                         var devicesByType = DeviceManager.Instance.SortByType(devices);
                         deviceSelection.AddDevices(devicesByType);
@@ -224,7 +226,6 @@ namespace Dorrevia.ServoBackup
                   ));
 
                 });
-                this.Cursor = Cursors.Default;
             }
         }
 
