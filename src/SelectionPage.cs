@@ -237,28 +237,28 @@ namespace Dorrevia.ServoBackup
         public bool Run()
         {
             // 1. Use the selected devices to go online
-            List<Device> SelectedDevices = new List<Device>(this.deviceSelection.SelectedDevices);
+            List<Device> selectedDevices = new List<Device>(this.deviceSelection.SelectedDevices);
             List<Device> allDevices = new List<Device>(this.deviceSelection.Devices);
             // This holds every listed device, selected or not, whose ID DeviceManager does not
             // already have. Adding only these keeps each ID registered once.
-            List<Device> notSelectedDevicesDoubleList = new List<Device> (allDevices.Where(dev => !DeviceManager.Instance.Devices.Any(dm => dev.ID == dm.ID )));
+            List<Device> newDevices = new List<Device> (allDevices.Where(dev => !DeviceManager.Instance.Devices.Any(dm => dev.ID == dm.ID )));
             // do not add twice
-            DeviceManager.Instance.Add(notSelectedDevicesDoubleList);
+            DeviceManager.Instance.Add(newDevices);
             
             this.Cursor = Cursors.WaitCursor;
             // TryGoOnline sets DeviceManager.Instance.GlobalDeviceConnectionState. Later steps
             // depend on that value showing at least OfflineReading capability.
-            if (SelectedDevices.Count > 0)
+            if (selectedDevices.Count > 0)
             {
                 List<Device> goOnlineDevices;
                 DeviceConnectionState goOnlineResult = new DeviceConnectionState();
 
                 // This Function call sets DeviceManager.Instance.GlobalDeviceConnectionState
                 // This means that it must be evaluated, that at least OfflineReading capability is achieved
-                DeviceManager.Instance.TryGoOnline(SelectedDevices, out goOnlineDevices, goOnlineResult);
+                DeviceManager.Instance.TryGoOnline(selectedDevices, out goOnlineDevices, goOnlineResult);
             }
             // Every listed device that was not selected is taken offline.
-            List<Device> notSelectedDevices = allDevices.Except(SelectedDevices).ToList<Device>();
+            List<Device> notSelectedDevices = allDevices.Except(selectedDevices).ToList<Device>();
             // Going offline runs in the background, so Run returns true without waiting for it.
             ThreadPool.QueueUserWorkItem(o =>
             {
