@@ -171,7 +171,6 @@ namespace Dorrevia.ServoBackup
         /// <param name="rangeFromId">The lowest device id for the scan range</param>
         /// <param name="rangeToId">The highest device id for the scan range</param>
         public void ScanForDevices(uint rangeFromId, uint rangeToId)
-
         {
             // Do a scan only if the system is offline (otherwise there may be devices to be found, that, under load, will affect the scan progress)
             if (BusManager.Instance.OnlineState == OnlineState.Offline)
@@ -258,7 +257,7 @@ namespace Dorrevia.ServoBackup
                 DeviceManager.Instance.TryGoOnline(selectedDevices, out goOnlineDevices, goOnlineResult);
             }
             // Every listed device that was not selected is taken offline.
-            List<Device> notSelectedDevices = allDevices.Except(selectedDevices).ToList<Device>();
+            List<Device> notSelectedDevices = allDevices.Except(selectedDevices).ToList();
             // Going offline runs in the background, so Run returns true without waiting for it.
             ThreadPool.QueueUserWorkItem(o =>
             {
